@@ -1229,10 +1229,9 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
                 success = success && updated;
                 #endregion Section:  LocalModeForced state management   
                 #region Check CFI Fault
-                // Because && short-circuits, checkCFIFault runs only while success is still true.
-                // It returns true only when it actually writes the fault state. In every other
-                // pass, success ends up false at this point.
-                success = success && checkCFIFault();
+                // checkCFIFault runs on every connected pass. It returns true only when it writes
+                // the fault state, so its result does not count toward success.
+                checkCFIFault();
                 #endregion
 
                 // While in fault, the current-fault text mirrors the command panel LFT value.
