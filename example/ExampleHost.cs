@@ -122,16 +122,6 @@ namespace Example
         {
             Drive.SetRegister(registerAddresses[parameterId], value);
         }
-
-        /// <summary>
-        /// Gets the register address of a parameter.
-        /// </summary>
-        /// <param name="parameterId">The identifier of the parameter.</param>
-        /// <returns>The address.</returns>
-        public ushort GetRegisterAddress(string parameterId)
-        {
-            return registerAddresses[parameterId];
-        }
         #endregion Methods
     }
 }

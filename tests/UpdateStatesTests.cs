@@ -141,8 +141,8 @@ namespace ATV71Dtm.Tests
             host.SetRegister("L2A", 7);
             Assert.True(Sync());
 
-            host.Drive.RemoveRegister(host.GetRegisterAddress("LRS4"));
-            host.Drive.RemoveRegister(host.GetRegisterAddress("L1A"));
+            host.Drive.RemoveRegister(ushort.Parse(Device("RAM", "LRS4", "Address").AsString()));
+            host.Drive.RemoveRegister(ushort.Parse(Device("RAM", "L1A", "Address").AsString()));
             host.SetRegister("LRS1", 0);
             host.SetRegister("HMIS", 4);
             host.SetRegister("L2A", 8);
