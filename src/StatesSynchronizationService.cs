@@ -125,7 +125,7 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
         protected ServiceToolsExternalContext ServiceToolsExternalContext { get; }
 
         /// <summary>
-        /// Gets whether the first pass is still to end.
+        /// Gets whether the first pass with the device connected is still to end.
         /// </summary>
         protected bool IsFirstSynchronization { get; private set; }
 
@@ -278,7 +278,7 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
         /// <summary>
         /// Runs one pass: <see cref="BeforeUpdate"/>, <see cref="UpdateStates"/>, each state computation manager in
         /// the order added followed by <see cref="AfterSynchronize"/>, then the multi-configuration, channel
-        /// activation and monitoring I/O uploads.
+        /// activation and monitoring I/O uploads. A pass with the device connected ends the first synchronization.
         /// </summary>
         /// <returns>The result of <see cref="UpdateStates"/>.</returns>
         public bool Synchronize()
@@ -296,7 +296,11 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
                 UpdateMultiConfigurationStates();
                 UpdateChannelActivationParameters();
                 UpdateMonitoringIOStates();
-                IsFirstSynchronization = false;
+                if (StateIsConnected.AsBoolean())
+                {
+                    IsFirstSynchronization = false;
+                }
+
                 return success;
             }
         }

@@ -188,5 +188,21 @@ namespace ATV71Dtm.Tests
             Sync();
             Assert.Equal("3", Device("History", "DP1").AsString());
         }
+
+        /// <summary>
+        /// A first pass while disconnected reads nothing, so the history is read on the first connected pass.
+        /// </summary>
+        [Fact]
+        public void HistoryIsReadOnTheFirstConnectedPass()
+        {
+            host.Drive.Disconnect();
+            Sync();
+            host.Drive.Connect();
+            host.SetRegister("DP1", 1);
+
+            Sync();
+
+            Assert.Equal("1", Device("History", "DP1").AsString());
+        }
     }
 }
