@@ -378,11 +378,12 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
         }
 
         /// <summary>
-        /// Ends the synchronization: the timer is gone and the Running state is false.
+        /// Ends the synchronization: the timer is gone, once its pass in progress has ended, and the Running state is
+        /// false.
         /// </summary>
         protected virtual void EndSynchronization()
         {
-            synchronizationTimer?.Dispose();
+            synchronizationTimer?.DisposeAsync().AsTask().Wait();
             synchronizationTimer = null;
             StateRunning.ChangeFrom(this, false);
         }

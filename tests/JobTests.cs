@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Threading;
 
+using ParametersManager.Architecture;
 using Xunit;
 
 namespace ATV71Dtm.Tests
@@ -121,6 +122,28 @@ namespace ATV71Dtm.Tests
             host.Service.Stop();
             Assert.Equal("True", State("IsConnected"));
             Assert.Equal("False", State("Running"));
+        }
+
+        /// <summary>
+        /// Life cycle: Stop returns once the timer's pass in progress has ended.
+        /// </summary>
+        [Fact]
+        public void StopWaitsForThePassInProgress()
+        {
+            ManualResetEventSlim passStarted = new ManualResetEventSlim();
+            ElementPath.GetExistingAttribute("ATV71#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel|MDL#States|CFG#Device|PRM#IsConnected|ATB#Value",
+                host.Kernel).ValueChanged += (sender, attribute) =>
+                {
+                    passStarted.Set();
+                    Thread.Sleep(500);
+                };
+            host.SetRegister("ETA", 0x0010);
+            host.Service.Start();
+            Assert.True(passStarted.Wait(5000));
+
+            host.Service.Stop();
+
+            Assert.Equal("True", State("HighPowerSupply"));
         }
     }
 }
