@@ -1874,12 +1874,13 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
                 {
                     // FLO counts bit positions upward from 129. For example, FLO = 131 gives
                     // triggerIdPos = 2 and statusMask = 1 << 2 = 4. Then IL1R = 0x0006 gives 6 & 4
-                    // = 4, so the state is forced.
+                    // = 4, so the state is forced. From 145 on, FLO is past the 16 bits of IL1R and
+                    // selects none of them.
                     int triggerIdPos = bitPos - _FLOTriggerValue;
                     int statusMask = _IL1RDefaultMaskValue << triggerIdPos;
 
                     ushort valTargetSpeed = (ushort)untypedValues[_IL1RParameterId];
-                    stateLocalModeForced = (valTargetSpeed & statusMask) == statusMask ||
+                    stateLocalModeForced = triggerIdPos < 16 && (valTargetSpeed & statusMask) == statusMask ||
                         cmdcMode == 2;
                 }
 

@@ -11,12 +11,13 @@ namespace ATV71Dtm.Tests
     public class ComputationTests
     {
         /// <summary>
-        /// Local mode forced: the FLO-selected IL1R bit from 129 on, LRS8 bit 9, CMDC 2.
+        /// Local mode forced: the FLO-selected IL1R bit from 129 on (none past its 16 bits), LRS8 bit 9, CMDC 2.
         /// </summary>
         [Theory]
         [InlineData(128, 0xFFFF, 0, 0, false)]
         [InlineData(131, 0x0004, 0, 0, true)]
         [InlineData(131, 0x0003, 0, 0, false)]
+        [InlineData(161, 0x0001, 0, 0, false)]
         [InlineData(0, 0, 0x0200, 0, true)]
         [InlineData(0, 0, 0x01FF, 0, false)]
         [InlineData(0, 0, 0, 2, true)]
