@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Threading;
 
-using ParametersManager.Architecture;
 using Xunit;
 
 namespace ATV71Dtm.Tests
@@ -131,8 +130,7 @@ namespace ATV71Dtm.Tests
         public void StopWaitsForThePassInProgress()
         {
             ManualResetEventSlim passStarted = new ManualResetEventSlim();
-            ElementPath.GetExistingAttribute("ATV71#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel|MDL#States|CFG#Device|PRM#IsConnected|ATB#Value",
-                host.Kernel).ValueChanged += (sender, attribute) =>
+            StateAttribute("IsConnected").ValueChanged += (sender, attribute) =>
                 {
                     passStarted.Set();
                     Thread.Sleep(500);

@@ -46,13 +46,23 @@ namespace ATV71Dtm.Tests
         }
 
         /// <summary>
+        /// Gets the attribute of a state.
+        /// </summary>
+        /// <param name="stateId">The state.</param>
+        /// <returns>The state's attribute.</returns>
+        protected IAttribute StateAttribute(string stateId)
+        {
+            return ElementPath.GetExistingAttribute(_StateManagerId + "|MDL#States|CFG#Device|PRM#" + stateId + "|ATB#Value", host.Kernel);
+        }
+
+        /// <summary>
         /// Gets a state as text.
         /// </summary>
         /// <param name="stateId">The state.</param>
         /// <returns>The state's value as text.</returns>
         protected string State(string stateId)
         {
-            return ElementPath.GetExistingAttribute(_StateManagerId + "|MDL#States|CFG#Device|PRM#" + stateId + "|ATB#Value", host.Kernel).AsString();
+            return StateAttribute(stateId).AsString();
         }
 
         /// <summary>
