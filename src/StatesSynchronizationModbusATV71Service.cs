@@ -1801,22 +1801,22 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
             /// <summary>
             /// _CCCMaskValue
             /// </summary>
-            private const ushort _CCCMaskValue = ushort.MaxValue / 2 + 1;
+            private const ushort _CCCMaskValue = 0x8000;
 
             /// <summary>
             /// _CCC into states Validation Value
             /// </summary>
-            private const ushort _CCCValidationValue = ushort.MaxValue / 2 + 1;
+            private const ushort _CCCValidationValue = 0x8000;
 
             /// <summary>
             /// _CRC into States Mask Value
             /// </summary>
-            private const ushort _CRCMaskValue = ushort.MaxValue / 2 + 1;
+            private const ushort _CRCMaskValue = 0x8000;
 
             /// <summary>
             /// _CRC into States Validation Value
             /// </summary>
-            private const ushort _CRCValidationValue = ushort.MaxValue / 2 + 1;
+            private const ushort _CRCValidationValue = 0x8000;
 
             /// <summary>
             /// Compute state method
@@ -1825,11 +1825,10 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
             /// <returns>computed state</returns>
             public virtual object ComputeState(IDictionary<string, object> untypedValues)
             {
-                // CCC and CRC share one mask, ushort.MaxValue / 2 + 1 = 32767 + 1 = 32768 =
-                // 0x8000, which is bit 15. The state is true only when bit 15 is set in both
-                // words. For example, CCC = 0x8003 and CRC = 0x8000 give true, while CCC = 0x7FFF
-                // gives false. Both keys must be present and must hold boxed ushort values, or the
-                // cast and the lookup will throw.
+                // CCC and CRC share one mask, 0x8000, which is bit 15. The state is true only when
+                // bit 15 is set in both words. For example, CCC = 0x8003 and CRC = 0x8000 give
+                // true, while CCC = 0x7FFF gives false. Both keys must be present and must hold
+                // boxed ushort values, or the cast and the lookup will throw.
                 bool stateDeviceControledByPS3 = ((ushort)untypedValues[_CCCParameterId] & _CCCMaskValue) == _CCCValidationValue &&
                     ((ushort)untypedValues[_CRCParameterId] & _CRCMaskValue) == _CRCValidationValue;
 
