@@ -929,10 +929,10 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
             // These attributes are resolved once at construction and reused on every update pass.
             // LFT and HMIS come from the CommandPanel configuration, and TUN and ADC come from
             // RAM.
-            lftValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_CommandPanelParametersConfigurationId).GetParameter(_LFTParameterId).GetAttribute(_ValueAttributeDefaultId);
+            lftValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_CommandPanelParametersConfigurationId).GetParameter(_CommandPanelFaultParameterId).GetAttribute(_ValueAttributeDefaultId);
             tunValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_SourceParametersConfigurationId).GetParameter("TUN").GetAttribute(_ValueAttributeDefaultId);
             adcValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_SourceParametersConfigurationId).GetParameter("ADC").GetAttribute(_ValueAttributeDefaultId);
-            hmisValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_CommandPanelParametersConfigurationId).GetParameter("HMIS").GetAttribute(_ValueAttributeDefaultId);
+            hmisValue = serviceOwner.ParametersManager.GetModel(_SourceParametersModelId).GetConfiguration(_CommandPanelParametersConfigurationId).GetParameter(_CommandPanelStateParameterId).GetAttribute(_ValueAttributeDefaultId);
                       
             ServiceTools.ParametersManager = serviceOwner.ParametersManager;
 
@@ -1732,9 +1732,7 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
             _AO2CParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _AO2CParameterId));
             _AO3CParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _AO3CParameterId));
             
-            // This path uses _CommandPanelFaultParameterId, which holds the same "LFT" text as
-            // _LFTParameterId.
-            _LFTParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _CommandPanelFaultParameterId));
+            _LFTParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _LFTParameterId));
 
             _L1AParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _L1AParameterId));
             _L2AParameterFullPath = ElementPath._CreatePathFromNodes(_SourceParametersParametersManagerId, _SourceParametersRelativePath, ElementPath._CreateNode("PRM", _L2AParameterId));
