@@ -918,7 +918,6 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
         public StatesSynchronizationModbusATV71Service(IDeviceBrick serviceOwner)
             : base(serviceOwner, _StateParametersManagerId)
         {
-            IKernel kernel = serviceOwner.Kernel;
             deviceBrick = serviceOwner;
                       
             ServiceTools = new ServiceToolsModbusATV71("StatesSynchro", serviceOwner, ServiceToolsExternalContext);
@@ -1249,8 +1248,6 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
 
                 #region Operation Section: LocalStop state management
 
-                _StateAttributeMotorRunning.AsBoolean();
-
                 // The local stop flag is mirrored only while both connected and running, and only
                 // when the two values differ. When they are equal, updated keeps its value from
                 // the earlier step.
@@ -1276,14 +1273,6 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
                 // additionally clears run-allowed further below.
                 bool isFreeWheelStopOrFastStop = hmisValue.AsString().Equals("FLU");
                 bool hasBeemDropped = hmisValue.AsString().Equals("NLP");
-
-                if (!hasBeemDropped)
-                {
-                    if (!currentInjection)
-                    {
-                        StateAttributeOperationEnabled.AsBoolean();
-                    }
-                }
 
 
 

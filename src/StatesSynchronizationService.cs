@@ -195,11 +195,6 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
         protected IAttribute _StateAttributeForcedLocal { get; private set; }
 
         /// <summary>
-        /// Gets the MotorRunning state.
-        /// </summary>
-        protected IAttribute _StateAttributeMotorRunning { get; private set; }
-
-        /// <summary>
         /// Gets the CurrentInjection state.
         /// </summary>
         protected IAttribute _StateAttributeCurrentInjection { get; private set; }
@@ -340,7 +335,6 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.StatesSynchronization
         {
             _StateAttributeLocalModeForced = ElementPath.GetExistingAttribute(_StateFullPathLocalModeForced, kernel);
             _StateAttributeForcedLocal = ElementPath.GetExistingAttribute(GetStateFullPath("ForcedLocal"), kernel);
-            _StateAttributeMotorRunning = ElementPath.GetExistingAttribute(_StateFullPathMotorRunning, kernel);
             _StateAttributeCurrentInjection = ElementPath.GetExistingAttribute(_StateFullPathCurrentInjection, kernel);
             StateAttributeOperationEnabled = ElementPath.GetExistingAttribute(StateFullPathOperationEnabled, kernel);
             _StateAttributeFault = ElementPath.GetExistingAttribute(_StateFullPathFault, kernel);
