@@ -1344,7 +1344,7 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Modbus.StatesSynchro
         {
             // The parameters manager brick and the attribute are looked up again on every call. A
             // missing attribute silently skips the write.
-            ParametersManager.Architecture.ParametersManagerBrick parameterManagerBrickVSD = deviceBrick.Kernel.ElementsProvider.GetElement<ParametersManagerBrick>(_StateParametersManagerId);
+            ParametersManagerBrick parameterManagerBrickVSD = deviceBrick.Kernel.ElementsProvider.GetElement<ParametersManagerBrick>(_StateParametersManagerId);
             stateRunAllowedAtt = parameterManagerBrickVSD.parameterManagerPort.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_RunAllowed|ATB#command.state");
             if (stateRunAllowedAtt != null)
                 stateRunAllowedAtt.ChangeFromString(this, state.ToString());
