@@ -6,9 +6,9 @@ using Xunit;
 namespace ATV71Dtm.Tests
 {
     /// <summary>
-    /// One test a job, through the service as the example sets it up.
+    /// What the service does, one test each, through the service as the example sets it up.
     /// </summary>
-    public class JobTests : ServiceTestBase
+    public class ServiceTests : ServiceTestBase
     {
         /// <summary>
         /// Drive states: the eleven states from the source registers.
